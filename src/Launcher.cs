@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace FNALauncher
 {
@@ -126,6 +131,190 @@ namespace FNALauncher
                 s.WriteObject(ms, obj);
                 return Encoding.UTF8.GetString(ms.ToArray());
             }
+        }
+    }
+
+    public class Progresso
+    {
+        public string Etapa;
+        public long Feito;
+        public long Total;
+        public double Fracao;
+        public double Velocidade;
+    }
+
+    // Lê o manifesto do servidor de atualização e deixa a pasta do jogo (e o próprio launcher) igual a ele.
+    public class Atualizador
+    {
+        private static readonly HttpClient cliente = new HttpClient();
+        private static readonly string pastaLauncher = AppDomain.CurrentDomain.BaseDirectory;
+        private static readonly string exeLauncher = Path.Combine(pastaLauncher, "FNALauncher.exe");
+        private static readonly string exeVelho = exeLauncher + ".velho";
+        private readonly string arquivoEstado = Path.Combine(pastaLauncher, "estado.json");
+        private readonly string baseUrl;
+
+        public EstadoLocal Estado { get; private set; }
+        public Manifesto Remoto { get; private set; }
+
+        public Atualizador(string baseUrl)
+        {
+            this.baseUrl = (baseUrl ?? "").TrimEnd('/');
+            Estado = File.Exists(arquivoEstado)
+                ? Json.Ler<EstadoLocal>(File.ReadAllText(arquivoEstado))
+                : new EstadoLocal { PastaJogo = Path.Combine(pastaLauncher, "Jogo") };
+        }
+
+        public static string VersaoLauncher { get { return typeof(Atualizador).Assembly.GetName().Version.ToString(3); } }
+        public bool Configurado { get { return baseUrl != "" && baseUrl != "https://updates.example"; } }
+        public bool JogoInstalado { get { return File.Exists(Path.Combine(Estado.PastaJogo, "FNA.exe")); } }
+        public string VersaoInstalada { get { return JogoInstalado ? Estado.VersaoInstalada : null; } }
+        public bool PrecisaAtualizar { get { return Remoto != null && VersaoInstalada != Remoto.Versao; } }
+
+        public bool LauncherDesatualizado
+        {
+            get
+            {
+                Version v;
+                return Remoto?.Launcher != null && Version.TryParse(Remoto.Launcher.Versao, out v)
+                    && v > new Version(VersaoLauncher);
+            }
+        }
+
+        public void SalvarEstado() { File.WriteAllText(arquivoEstado, Json.Escrever(Estado)); }
+
+        public async Task BaixarManifesto(CancellationToken ct)
+        {
+            using (var resp = await cliente.GetAsync(baseUrl + "/manifesto.json", ct))
+                Remoto = Manifesto.Ler(await resp.EnsureSuccessStatusCode().Content.ReadAsStringAsync());
+        }
+
+        // Instalar, atualizar e reparar: confere cada arquivo e baixa só o conteúdo que falta ou está diferente.
+        public async Task Atualizar(IProgress<Progresso> progresso, CancellationToken ct)
+        {
+            Manifesto m = Remoto;
+            var cache = new List<CacheHash>();
+            var faltam = new Dictionary<string, List<ArquivoJogo>>();  // conteúdo repetido baixa uma vez só
+            long total = 0;
+            for (int i = 0; i < m.Arquivos.Count; i++)
+            {
+                ct.ThrowIfCancellationRequested();
+                progresso.Report(new Progresso { Etapa = "Conferindo arquivos", Fracao = (double)i / m.Arquivos.Count });
+                ArquivoJogo a = m.Arquivos[i];
+                if (Confere(a)) { Anotar(cache, a); continue; }
+                List<ArquivoJogo> iguais;
+                if (!faltam.TryGetValue(a.Sha256, out iguais))
+                {
+                    faltam[a.Sha256] = iguais = new List<ArquivoJogo>();
+                    total += a.TamanhoDownload;
+                }
+                iguais.Add(a);
+            }
+
+            long feito = 0;
+            var relogio = Stopwatch.StartNew();
+            foreach (List<ArquivoJogo> iguais in faltam.Values)
+            {
+                string primeiro = Local(iguais[0].Caminho);
+                await Baixar(iguais[0].Sha256, iguais[0].Baixar, primeiro, n =>
+                {
+                    feito += n;
+                    progresso.Report(new Progresso { Etapa = "Baixando", Feito = feito, Total = total,
+                        Fracao = (double)feito / total, Velocidade = feito / relogio.Elapsed.TotalSeconds });
+                }, ct);
+                foreach (ArquivoJogo a in iguais)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Local(a.Caminho)));
+                    if (Local(a.Caminho) != primeiro) File.Copy(primeiro, Local(a.Caminho), true);
+                    Anotar(cache, a);
+                }
+            }
+
+            List<string> novos = m.Arquivos.Select(a => a.Caminho).ToList();
+            foreach (string velho in Estado.Arquivos.Except(novos))
+                if (File.Exists(Local(velho))) File.Delete(Local(velho));
+            Estado.VersaoInstalada = m.Versao;
+            Estado.Arquivos = novos;
+            Estado.Cache = cache;
+            SalvarEstado();
+        }
+
+        // Baixa o launcher novo, põe o atual de lado e o novo no lugar dele. Devolve o caminho para abrir.
+        public async Task<string> AtualizarLauncher(CancellationToken ct)
+        {
+            string novo = exeLauncher + ".novo";
+            await Baixar(Remoto.Launcher.Sha256, Remoto.Launcher.Baixar, novo, n => { }, ct);
+            File.Delete(exeVelho);
+            File.Move(exeLauncher, exeVelho);
+            File.Move(novo, exeLauncher);
+            return exeLauncher;
+        }
+
+        // O launcher velho pode ainda estar aberto, fechando, quando o novo começa: fica para a próxima.
+        public static void LimparLauncherVelho()
+        {
+            try { File.Delete(exeVelho); }
+            catch { }
+        }
+
+        private string Local(string caminho)
+        {
+            return Path.Combine(Estado.PastaJogo, caminho.Replace('/', Path.DirectorySeparatorChar));
+        }
+
+        // Tamanho primeiro; o SHA-256 sai do cache quando caminho, tamanho e data não mudaram.
+        private bool Confere(ArquivoJogo a)
+        {
+            var info = new FileInfo(Local(a.Caminho));
+            if (!info.Exists || info.Length != a.Tamanho) return false;
+            return Estado.Cache.Any(c => c.Caminho == a.Caminho && c.Tamanho == info.Length
+                       && c.Modificado == info.LastWriteTimeUtc.Ticks && c.Sha256 == a.Sha256)
+                   || Hash(info.FullName) == a.Sha256;
+        }
+
+        private void Anotar(List<CacheHash> cache, ArquivoJogo a)
+        {
+            var info = new FileInfo(Local(a.Caminho));
+            cache.Add(new CacheHash { Caminho = a.Caminho, Tamanho = info.Length, Modificado = info.LastWriteTimeUtc.Ticks, Sha256 = a.Sha256 });
+        }
+
+        private static string Hash(string arquivo)
+        {
+            using (var sha = SHA256.Create())
+            using (var f = File.OpenRead(arquivo))
+                return BitConverter.ToString(sha.ComputeHash(f)).Replace("-", "").ToLowerInvariant();
+        }
+
+        // Baixa arquivos/{sha256} (em gzip quando baixar > 0) e só dá ao arquivo o nome certo depois de conferir o SHA-256.
+        private async Task Baixar(string sha256, long baixar, string destino, Action<int> lido, CancellationToken ct)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(destino));
+            string parte = destino + ".parte", bruto = baixar > 0 ? destino + ".gz" : parte;
+            using (var resp = await cliente.GetAsync(baseUrl + "/arquivos/" + sha256, HttpCompletionOption.ResponseHeadersRead, ct))
+            using (Stream rede = await resp.EnsureSuccessStatusCode().Content.ReadAsStreamAsync())
+            using (var saida = File.Create(bruto))
+            {
+                var buffer = new byte[81920];
+                int n;
+                while ((n = await rede.ReadAsync(buffer, 0, buffer.Length, ct)) > 0)
+                {
+                    await saida.WriteAsync(buffer, 0, n, ct);
+                    lido(n);
+                }
+            }
+            if (baixar > 0)
+            {
+                using (var gz = new GZipStream(File.OpenRead(bruto), CompressionMode.Decompress))
+                using (var saida = File.Create(parte))
+                    gz.CopyTo(saida);
+                File.Delete(bruto);
+            }
+            if (Hash(parte) != sha256)
+            {
+                File.Delete(parte);
+                throw new InvalidDataException("O arquivo baixado não confere: " + Path.GetFileName(destino));
+            }
+            File.Delete(destino);
+            File.Move(parte, destino);
         }
     }
 
