@@ -223,8 +223,12 @@ namespace FNALauncher
                 }, ct);
                 foreach (ArquivoJogo a in iguais)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(Local(a.Caminho)));
-                    if (Local(a.Caminho) != primeiro) File.Copy(primeiro, Local(a.Caminho), true);
+                    string local = Local(a.Caminho);
+                    if (local != primeiro)
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(local));
+                        File.Copy(primeiro, local, true);
+                    }
                     Anotar(cache, a);
                 }
             }
