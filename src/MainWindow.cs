@@ -373,7 +373,7 @@ namespace FNALauncher
             caixa.Children.Add(new TextBlock { Text = a.Classe ?? "", Foreground = CorDe(a.Cor),
                 FontSize = 9.5, FontWeight = FontWeights.Bold, HorizontalAlignment = HorizontalAlignment.Center });
 
-            caixa.MouseLeftButtonUp += delegate { MostrarAgente((int)((FrameworkElement)caixa).Tag, true); };
+            caixa.MouseLeftButtonUp += delegate { MostrarAgente((int)caixa.Tag, true); };
             caixa.MouseEnter += delegate { if ((int)caixa.Tag != agenteAtual) anel.Opacity = 1; };
             return caixa;
         }
@@ -568,7 +568,7 @@ namespace FNALauncher
                     Child = new TextBlock { Text = x.N, Foreground = atual ? Brushes.White : new SolidColorBrush(Color.FromRgb(181, 186, 193)), FontSize = 14, FontWeight = FontWeights.Bold } };
                 botao.MouseLeftButtonUp += delegate
                 {
-                    Textos.Idioma = (string)((Border)botao).Tag;
+                    Textos.Idioma = (string)botao.Tag;
                     atu.Estado.Idioma = Textos.Idioma;
                     atu.SalvarEstado();
                     MontarIdiomas();
