@@ -430,8 +430,8 @@ namespace FNALauncher
 
         private UIElement CardMapa(Novidade n)
         {
-            const double larg = LarguraCard, alt = 116;
-            var card = new Grid { Width = larg, Height = alt, Margin = new Thickness(0, 0, EspacoCard, 0), Cursor = Cursors.Hand };
+            const double alt = 116;
+            var card = new Grid { Width = LarguraCard, Height = alt, Margin = new Thickness(0, 0, EspacoCard, 0), Cursor = Cursors.Hand };
             var borda = new Border { CornerRadius = new CornerRadius(9), ClipToBounds = true,
                 BorderBrush = new SolidColorBrush(Color.FromArgb(56, 255, 255, 255)), BorderThickness = new Thickness(1) };
             var olho = new Grid();
