@@ -444,7 +444,7 @@ namespace FNALauncher
             texto.Children.Add(new Border { HorizontalAlignment = HorizontalAlignment.Left, CornerRadius = new CornerRadius(3),
                 Background = (Brush)FindResource("Vermelho"), Padding = new Thickness(6, 1, 6, 1),
                 Child = new TextBlock { Text = n.Etiqueta ?? "", Foreground = Brushes.White, FontSize = 10, FontWeight = FontWeights.Bold } });
-            texto.Children.Add(new TextBlock { Text = n.Titulo ?? "", Foreground = Brushes.White, FontSize = EspacoCard,
+            texto.Children.Add(new TextBlock { Text = n.Titulo ?? "", Foreground = Brushes.White, FontSize = 14,
                 FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 4, 0, 0) });
             olho.Children.Add(texto);
 
