@@ -720,8 +720,8 @@ namespace FNALauncher
                         byte[] bytes = chave.GetValue(nome) as byte[];
                         if (bytes == null) continue;
                         string txt = System.Text.Encoding.UTF8.GetString(bytes).TrimEnd('\0');
-                        int arroba = txt.LastIndexOf('#');
-                        if (arroba > 0) txt = txt.Substring(0, arroba);
+                        int cerquilha = txt.LastIndexOf('#');
+                        if (cerquilha > 0) txt = txt.Substring(0, cerquilha);
                         if (!string.IsNullOrWhiteSpace(txt)) return txt;
                     }
                 }
