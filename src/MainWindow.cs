@@ -391,14 +391,14 @@ namespace FNALauncher
                 if (caixa == null) continue;
                 var anel = caixa.Children[0] as Border;
                 if (anel == null) continue;
-                bool aindaAtual = j == i;
-                anel.Opacity = aindaAtual ? 1 : 0.55;
-                anel.Effect = aindaAtual ? new DropShadowEffect
+                bool atual = j == i;
+                anel.Opacity = atual ? 1 : 0.55;
+                anel.Effect = atual ? new DropShadowEffect
                 {
                     Color = Color.FromRgb(214, 31, 38), BlurRadius = 18, ShadowDepth = 0, Opacity = 0.9,
                 } : null;
-                anel.BorderBrush = aindaAtual ? (Brush)FindResource("Vermelho") : CorDe(agentes[j].Cor);
-                caixa.Opacity = aindaAtual ? 1 : 0.78;
+                anel.BorderBrush = atual ? (Brush)FindResource("Vermelho") : CorDe(agentes[j].Cor);
+                caixa.Opacity = atual ? 1 : 0.78;
             }
 
             TxtTitulo1.Text = a.Titulo1 ?? "";
