@@ -434,11 +434,11 @@ namespace FNALauncher
             var card = new Grid { Width = LarguraCard, Height = alt, Margin = new Thickness(0, 0, EspacoCard, 0), Cursor = Cursors.Hand };
             var borda = new Border { CornerRadius = new CornerRadius(9), ClipToBounds = true,
                 BorderBrush = new SolidColorBrush(Color.FromArgb(56, 255, 255, 255)), BorderThickness = new Thickness(1) };
-            var olho = new Grid();
+            var camadas = new Grid();
             var img = new Image { Source = Imagem(n.Imagem), Stretch = Stretch.UniformToFill, RenderTransformOrigin = new Point(0.5, 0.5),
                 RenderTransform = new ScaleTransform(1, 1) };
-            olho.Children.Add(img);
-            olho.Children.Add(new Border { Background = new LinearGradientBrush(Color.FromArgb(0, 0, 0, 0), Color.FromArgb(240, 8, 9, 12), 90) });
+            camadas.Children.Add(img);
+            camadas.Children.Add(new Border { Background = new LinearGradientBrush(Color.FromArgb(0, 0, 0, 0), Color.FromArgb(240, 8, 9, 12), 90) });
 
             var texto = new StackPanel { VerticalAlignment = VerticalAlignment.Bottom, Margin = new Thickness(11, 0, 11, 9) };
             texto.Children.Add(new Border { HorizontalAlignment = HorizontalAlignment.Left, CornerRadius = new CornerRadius(3),
@@ -446,9 +446,9 @@ namespace FNALauncher
                 Child = new TextBlock { Text = n.Etiqueta ?? "", Foreground = Brushes.White, FontSize = 10, FontWeight = FontWeights.Bold } });
             texto.Children.Add(new TextBlock { Text = n.Titulo ?? "", Foreground = Brushes.White, FontSize = 14,
                 FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 4, 0, 0) });
-            olho.Children.Add(texto);
+            camadas.Children.Add(texto);
 
-            borda.Child = olho;
+            borda.Child = camadas;
             card.Children.Add(borda);
 
             card.MouseEnter += delegate { ((ScaleTransform)img.RenderTransform).BeginAnimation(ScaleTransform.ScaleXProperty, new DoubleAnimation(1.07, TimeSpan.FromMilliseconds(220))); };
